@@ -12,7 +12,7 @@ namespace Telerik.TestStudio.Shared
     /// <summary>
     /// Autofac registrations for services that live in this shared assembly.
     /// </summary>
-    public class SharedModule : Module
+    public class SharedModule : Autofac.Module
     {
         protected override void Load(ContainerBuilder builder)
         {

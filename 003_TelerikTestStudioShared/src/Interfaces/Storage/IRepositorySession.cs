@@ -1,0 +1,9 @@
+namespace Telerik.TestStudio.Interfaces.Storage
+{
+    /// <summary>
+    /// A session over a document repository.
+    /// </summary>
+    public interface IRepositorySession
+    {
+    }
+}
