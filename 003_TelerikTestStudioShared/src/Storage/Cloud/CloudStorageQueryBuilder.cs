@@ -113,7 +113,7 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
                     MemberExpression member = members as MemberExpression;
                     // The walk runs from the outermost member toward the parameter, so prepending
                     // keeps the names in source order.
-                    memberTokenBuilder.Insert(0, member.Member.Name);
+                    memberTokenBuilder.Insert(0, memberTokenBuilder.Length == 0 ? member.Member.Name : member.Member.Name + ".");
                     members = member.Expression;
 
                     if (members.NodeType == ExpressionType.Parameter)
