@@ -50,7 +50,7 @@ namespace RecordandPlaybackFramework
         string tag="Data/text";
 
         //file path of the xml text
-        string filepath = "C:\\Users\\Admin\\Documents\\Visual Studio 2013\\Projects\\RecordandPlaybackFramework\\RecordandPlaybackFramework\\Data\\XMLData.xml";
+        string filepath = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", "XMLData.xml");
 
         // The tag is an XPath expression relative to the document root, so "Data/text" picks the
         // first text element under a root element named Data.

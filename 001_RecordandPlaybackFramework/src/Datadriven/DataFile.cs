@@ -9,7 +9,7 @@ namespace RecordandPlaybackFramework.Datadriven
     public static class DataFile
     {
         //Excel sheet path
-        public static string sDataSet_FullPath = @"C:\Users\Admin\Documents\Visual Studio 2013\Projects\RecordandPlaybackFramework\RecordandPlaybackFramework\Data\filedata.xlsx";
+        public static string sDataSet_FullPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Data", "filedata.xlsx");
 
         /// <summary>
         /// These static fields are not read by ReadCellValue, whose parameters hide the two index
