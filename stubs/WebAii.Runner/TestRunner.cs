@@ -1,9 +1,13 @@
 // Stand-in for the host of the web-test framework: starts the Manager on the local pages, opens the
-// start URL, creates the test class by name, runs its coded steps in declaration order and reports.
+// start URL, creates the test class by name, runs its coded steps in declaration order and reports;
+// runs the test files that a test executes nested in it.
 using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using ArtOfTest.WebAii.Controls.HtmlControls;
 using ArtOfTest.WebAii.Core;
 using ArtOfTest.WebAii.Design;
 using ArtOfTest.WebAii.Design.Execution;
@@ -33,25 +37,90 @@ namespace WebAii.Runner
             {
                 manager.ActiveBrowser.NavigateTo(startUrl, true);
             }
-            BaseWebAiiTest test = (BaseWebAiiTest)Activator.CreateInstance(type);
-            int failed = 0;
-            foreach (MethodInfo step in type.GetMethods().Where(m => m.IsDefined(typeof(CodedStepAttribute))).OrderBy(m => m.MetadataToken))
+            BaseWebAiiTest.ExecuteTestHandler = (caller, testPath) => ExecuteTest(caller, testPath, type.Name, output);
+            return RunTest(type, new string[0], new TestInfo(type.Name, type.Name, null), output) == 0 ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Runs the test file beside the calling test's assembly, on the same browser, its report
+        /// indented under the calling step: its recorded steps (one a line), then the coded steps of
+        /// its code-behind, the test class named like the file. A file that can't be found or a
+        /// failed step fails the calling step.
+        /// </summary>
+        private static void ExecuteTest(BaseWebAiiTest caller, string testPath, string rootName, TextWriter output)
+        {
+            string file = Path.Combine(Path.GetDirectoryName(caller.GetType().Assembly.Location), testPath);
+            string[] recorded = File.ReadAllLines(file);
+            string name = Path.GetFileNameWithoutExtension(testPath);
+            IndentedTextWriter nested = new IndentedTextWriter(output, "  ") { Indent = 1 };
+            nested.WriteLine("Test " + testPath + " from " + file);
+            int failed = RunTest(FindTest(name), recorded, new TestInfo(name, rootName, testPath), nested);
+            if (failed > 0)
             {
-                output.WriteLine("Step " + step.Name + ": " + step.GetCustomAttribute<CodedStepAttribute>().Description);
+                throw new InvalidOperationException(testPath + ": " + failed + " step(s) failed");
+            }
+        }
+
+        /// <summary>
+        /// Runs the recorded steps, then the coded steps, then OnAfterTestCompleted with the test's
+        /// details; returns how many steps failed.
+        /// </summary>
+        private static int RunTest(Type type, string[] recorded, TestInfo info, TextWriter output)
+        {
+            BaseWebAiiTest test = (BaseWebAiiTest)Activator.CreateInstance(type);
+            List<(string, Action)> steps = recorded.Select(line => (line, (Action)(() => RunRecorded(test, line)))).ToList();
+            steps.AddRange(type.GetMethods().Where(m => m.IsDefined(typeof(CodedStepAttribute))).OrderBy(m => m.MetadataToken)
+                .Select(m => (m.Name + ": " + m.GetCustomAttribute<CodedStepAttribute>().Description, (Action)(() => m.Invoke(test, null)))));
+            int failed = 0;
+            foreach ((string description, Action step) in steps)
+            {
+                output.WriteLine("Step " + description);
                 try
                 {
-                    step.Invoke(test, null);
+                    step();
                     output.WriteLine("  passed");
                 }
-                catch (TargetInvocationException e)
+                catch (Exception e)
                 {
                     failed++;
-                    output.WriteLine("  FAILED: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+                    Exception cause = e is TargetInvocationException ? e.InnerException : e;
+                    output.WriteLine("  FAILED: " + cause.GetType().Name + ": " + cause.Message);
                 }
             }
-            test.OnAfterTestCompleted(new TestResult(failed == 0));
+            test.OnAfterTestCompleted(new TestResult(failed == 0, info));
             output.WriteLine(failed == 0 ? "Test passed" : "Test failed: " + failed + " step(s) failed");
-            return failed == 0 ? 0 : 1;
+            return failed;
+        }
+
+        /// <summary>
+        /// A recorded step: "navigate URL", "settext ELEMENT TEXT" or "click ELEMENT", where ELEMENT
+        /// is a property path from the test, e.g. Pages.SearchDuckDuckGo.SearchButtonHomepageSubmit.
+        /// </summary>
+        private static void RunRecorded(BaseWebAiiTest test, string line)
+        {
+            string[] parts = line.Split(' ', 3);
+            if (parts[0] == "navigate")
+            {
+                test.ActiveBrowser.NavigateTo(parts[1], true);
+                return;
+            }
+            object element = test;
+            foreach (string property in parts[1].Split('.'))
+            {
+                element = element.GetType().GetProperty(property).GetValue(element);
+            }
+            if (parts[0] == "settext")
+            {
+                test.Actions.SetText((HtmlControl)element, parts[2]);
+            }
+            else if (parts[0] == "click")
+            {
+                ((HtmlControl)element).Click();
+            }
+            else
+            {
+                throw new NotSupportedException("Unknown recorded step: " + line);
+            }
         }
 
         /// <summary>

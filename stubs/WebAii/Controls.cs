@@ -77,6 +77,11 @@ namespace ArtOfTest.WebAii.Controls.HtmlControls
     /// </summary>
     public class HtmlControl : Control
     {
+        public Browser OwnerBrowser
+        {
+            get { return BaseElement.Browser; }
+        }
+
         public ElementWait Wait
         {
             get { return BaseElement.Wait; }

@@ -107,17 +107,25 @@ namespace ArtOfTest.WebAii.Core
         public Actions Actions { get; }
 
         /// <summary>
-        /// Loads PagesFolder/host/path (index.html for an empty path); the query and the fragment
-        /// are ignored. Loading is synchronous, so the page is always loaded on return.
+        /// Loads the page's local file. Loading is synchronous, so the page is always loaded on
+        /// return.
         /// </summary>
         public void NavigateTo(string url, bool waitForLoad)
         {
             Manager.Log.WriteLine("Navigate to " + url);
             Uri uri = new Uri(url);
-            string path = Uri.UnescapeDataString(uri.AbsolutePath.TrimStart('/'));
-            string file = Path.Combine(Manager.Settings.PagesFolder, uri.Host, path.Length == 0 ? "index.html" : path);
-            Document = new HtmlParser().ParseDocument(File.ReadAllText(file));
+            Document = new HtmlParser().ParseDocument(File.ReadAllText(LocalFile(uri)));
             Url = uri;
+        }
+
+        /// <summary>
+        /// PagesFolder/host/path (index.html for an empty path or one ending in /); the query and
+        /// the fragment are ignored.
+        /// </summary>
+        internal string LocalFile(Uri uri)
+        {
+            string path = Uri.UnescapeDataString(uri.AbsolutePath.TrimStart('/'));
+            return Path.Combine(Manager.Settings.PagesFolder, uri.Host, path.Length == 0 || path.EndsWith('/') ? path + "index.html" : path);
         }
 
         /// <summary>

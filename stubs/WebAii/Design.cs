@@ -47,8 +47,26 @@ namespace ArtOfTest.WebAii.Design
             get { return Manager.Current.Log; }
         }
 
+        public Wait Wait
+        {
+            get { return new Wait(); }
+        }
+
         /// <summary>
-        /// Called by the runner after the last step.
+        /// Set by the host: runs a test file nested in the calling test.
+        /// </summary>
+        public static Action<BaseWebAiiTest, string> ExecuteTestHandler { get; set; }
+
+        /// <summary>
+        /// Runs the test file (a name like Search.tstest) nested in this test, on the same browser.
+        /// </summary>
+        public void ExecuteTest(string testPath)
+        {
+            ExecuteTestHandler(this, testPath);
+        }
+
+        /// <summary>
+        /// Called by the runner after the last step of every test it runs, a nested one too.
         /// </summary>
         public virtual void OnAfterTestCompleted(TestResult result)
         {
@@ -63,12 +81,18 @@ namespace ArtOfTest.WebAii.Design.Execution
     /// </summary>
     public class TestResult
     {
-        public TestResult(bool passed)
+        public TestResult(bool passed, TestInfo parent)
         {
             Passed = passed;
+            Parent = parent;
         }
 
         public bool Passed { get; }
+
+        /// <summary>
+        /// The test that ran.
+        /// </summary>
+        public TestInfo Parent { get; }
     }
 }
 

@@ -84,13 +84,6 @@ namespace ArtOfTest.WebAii.ShadowDom
     }
 }
 
-namespace ArtOfTest.WebAii.Silverlight
-{
-    public static class SilverlightPlaceholder
-    {
-    }
-}
-
 namespace ArtOfTest.WebAii.Silverlight.UI
 {
     public static class SilverlightUIPlaceholder
@@ -122,6 +115,20 @@ namespace ArtOfTest.WebAii.Win32.Win32Helpers
 namespace ArtOfTest.WebAii.Core.Snapshots
 {
     public static class SnapshotsPlaceholder
+    {
+    }
+}
+
+namespace ArtOfTest.WebAii.Controls.XamlControls
+{
+    public static class XamlControlsPlaceholder
+    {
+    }
+}
+
+namespace ArtOfTest.WebAii.Controls.Xrm
+{
+    public static class XrmPlaceholder
     {
     }
 }
