@@ -36,8 +36,8 @@ namespace TestStudioServices
                 {
                     case "POST process/controller":
                     case "POST process/agent":
-                        // The body holds the start parameters: the controller's address for an agent.
-                        ReadJson<string>(context);
+                        // The body holds the start parameters (the controller's address for an agent);
+                        // nothing is started, so they are not read.
                         var port = FreePort();
                         _processes[port] = segments[1];
                         Answer(context, HttpStatusCode.OK, new { Uri = new Uri("http://127.0.0.1:" + port + "/") });
