@@ -45,7 +45,7 @@ namespace JalroVik
 		[CodedStep(@"New Coded Step")]
 		public void CallingTest_CodedStep() 
 		{
-			Common.actionSearch();
+			new Common2(this).actionSearch();
 		}
 		
 		#endregion

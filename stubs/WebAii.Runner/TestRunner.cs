@@ -68,6 +68,7 @@ namespace WebAii.Runner
         private static int RunTest(Type type, string[] recorded, TestInfo info, TextWriter output)
         {
             BaseWebAiiTest test = (BaseWebAiiTest)Activator.CreateInstance(type);
+            test.ExecutionContext = info;
             List<(string, Action)> steps = recorded.Select(line => (line, (Action)(() => RunRecorded(test, line)))).ToList();
             steps.AddRange(type.GetMethods().Where(m => m.IsDefined(typeof(CodedStepAttribute))).OrderBy(m => m.MetadataToken)
                 .Select(m => (m.Name + ": " + m.GetCustomAttribute<CodedStepAttribute>().Description, (Action)(() => m.Invoke(test, null)))));

@@ -53,15 +53,26 @@ namespace ArtOfTest.WebAii.Design
         }
 
         /// <summary>
+        /// The running test's details, set by the host on each test it runs; null on a test made
+        /// with new, which the host never started.
+        /// </summary>
+        public TestInfo ExecutionContext { get; set; }
+
+        /// <summary>
         /// Set by the host: runs a test file nested in the calling test.
         /// </summary>
         public static Action<BaseWebAiiTest, string> ExecuteTestHandler { get; set; }
 
         /// <summary>
-        /// Runs the test file (a name like Search.tstest) nested in this test, on the same browser.
+        /// Runs the test file (a name like Search.tstest) nested in this test, on the same browser;
+        /// only a test that the host runs can do so.
         /// </summary>
         public void ExecuteTest(string testPath)
         {
+            if (ExecutionContext == null)
+            {
+                throw new InvalidOperationException("ExecuteTest on a test that the host did not start");
+            }
             ExecuteTestHandler(this, testPath);
         }
 
