@@ -43,6 +43,12 @@ namespace TestStudioServices
             {
                 return false;
             }
+            if (method != "GET" && context.Request.QueryString["schema"] == null)
+            {
+                // A document is written in the schema that the writer names.
+                Answer(context, HttpStatusCode.BadRequest);
+                return true;
+            }
             lock (_collections)
             {
                 List<Stored> collection;

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using Telerik.TestStudio.Interfaces.Storage;
 using Telerik.TestStudio.Shared.Storage;
@@ -50,6 +54,45 @@ namespace Tests.Shared
                 Assert.Null(await repository.GetById(first.EntityID.ToString()));
                 Assert.Equal(new[] { "second", "third" }, (await repository.All()).Select(x => x.Data.Title).OrderBy(t => t));
             }
+        }
+
+        [Fact]
+        public async Task AddAndUpdateWithNoServerThrowTheRequestError()
+        {
+            var session = new CloudStorageCredentials(new Uri("http://127.0.0.1:" + StandInServer.FreePort() + "/")).CreateStorageSession();
+            var repository = new CloudStorageRepository<IStorageDocument<Note>, Note>(session, "notes", "note");
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => repository.Add(Document("first", 1)));
+            await Assert.ThrowsAsync<HttpRequestException>(() => repository.Update(Document("first", 1)));
+        }
+
+        [Fact]
+        public async Task AddRetriedAfterAnErrorStatusSendsTheAttachmentAgain()
+        {
+            var port = StandInServer.FreePort();
+            var bodies = new List<string>();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                var server = Task.Run(async () =>
+                {
+                    foreach (var status in new[] { 500, 201 })
+                    {
+                        var context = await listener.GetContextAsync();
+                        bodies.Add(new StreamReader(context.Request.InputStream).ReadToEnd());
+                        context.Response.StatusCode = status;
+                        context.Response.Close();
+                    }
+                });
+                var session = new CloudStorageCredentials(new Uri("http://127.0.0.1:" + port + "/")).CreateStorageSession();
+                var repository = new CloudStorageRepository<IStorageDocument<Note>, Note>(session, "notes", "note");
+
+                await repository.Add(Document("first", 1, new CloudBinaryStorageDocument { Filename = "a.txt", StreamData = new MemoryStream(Encoding.UTF8.GetBytes("attached text")) }));
+                await server;
+            }
+
+            Assert.All(bodies, body => Assert.Contains("attached text", body));
         }
     }
 }

@@ -67,6 +67,7 @@ namespace Tests.Shared
 
             Assert.Empty(await repository.All());
             Assert.Null(await repository.GetById(Guid.NewGuid().ToString()));
+            Assert.Null(await files.SaveFileToStreamAsync(Path.Combine(_root, "missing.bin")));
         }
     }
 }

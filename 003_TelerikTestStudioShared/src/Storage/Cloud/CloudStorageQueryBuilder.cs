@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
@@ -45,10 +46,10 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             {
                 case ExpressionType.And:
                 case ExpressionType.AndAlso:
-                    // Both operands must themselves be binary expressions, because anything else
-                    // becomes null here.
-                    var leftExpression = binaryExpression.Left as BinaryExpression;
-                    var rightExpression = binaryExpression.Right as BinaryExpression;
+                    // An operand that is not itself a binary expression, such as a plain boolean
+                    // member, is compared with true.
+                    var leftExpression = binaryExpression.Left as BinaryExpression ?? Expression.Equal(binaryExpression.Left, Expression.Constant(true));
+                    var rightExpression = binaryExpression.Right as BinaryExpression ?? Expression.Equal(binaryExpression.Right, Expression.Constant(true));
                     return BuildAndQuery(binaryExpression.NodeType, leftExpression, rightExpression, memberInjectionTokens);
 
                 default:
@@ -80,6 +81,8 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             // The member must be on the left and the value on the right. Reversed operands such as
             // 5 < x.Age are not swapped.
             Expression members = binaryExpression.Left;
+            // An enum or nullable member comes wrapped in a conversion; the key is the member's.
+            if (members.NodeType == ExpressionType.Convert) members = ((UnaryExpression)members).Operand;
             ConstantExpression constant = binaryExpression.Right as ConstantExpression;
 
             if (constant == null)
@@ -121,11 +124,11 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
                         // The {0} at the root is filled later with tokenPlaceholder.
                         memberTokenBuilder.Insert(0, "{0}.");
                     }
-                    else if(memberInjectionTokens != null && memberInjectionTokens.TryGetValue(member.Member.Name, out tokenPlaceholder))
+                    else if(memberInjectionTokens != null && memberInjectionTokens.TryGetValue(member.Member.Name, out string injectionToken))
                     {
                         // When several names match, the last one wins. Its value gets a leading
                         // dot before it fills {0}.
-                        tokenPlaceholder = tokenPlaceholder.Insert(0, ".");
+                        tokenPlaceholder = injectionToken.Insert(0, ".");
                     }
                 }
 
@@ -140,8 +143,8 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
 
             if (constant.Type.Equals(typeof(string)))
             {
-                // JsonConvert.ToString quotes and escapes the string. A null string becomes "".
-                value = JsonConvert.ToString((string)value ?? string.Empty);
+                // JsonConvert.ToString quotes and escapes the string. A null string becomes null.
+                value = value == null ? "null" : JsonConvert.ToString((string)value);
             }
 
             if (constant.Type.Equals(typeof(bool)))
@@ -153,21 +156,26 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
 
             if (tokenFound)
             {
-                string operatorValue = string.Format(keyValueFormat, operatorFormat, value);
+                string operatorValue = string.Format(CultureInfo.InvariantCulture, keyValueFormat, operatorFormat, value);
                 string queryFormat = string.Format(keyValueFormat, memberValue, operatorValue);
                 return queryFormat;
             }
 
-            return string.Format(keyValueFormat, memberValue, value);
+            return string.Format(CultureInfo.InvariantCulture, keyValueFormat, memberValue, value);
         }
 
         /// <summary>
-        /// Expects a field or property read directly off a captured-variable constant, or a static
-        /// member. Its value is read by reflection.
+        /// A field or property read directly off a captured-variable constant, or a static member,
+        /// is read by reflection; anything else, such as arithmetic, a conversion or a member of a
+        /// captured object, is compiled and run.
         /// </summary>
         private object EvaluateToConstant(Expression expression)
         {
             MemberExpression memberExpression = expression as MemberExpression;
+            if (memberExpression == null || (memberExpression.Expression != null && !(memberExpression.Expression is ConstantExpression)))
+            {
+                return Expression.Lambda<Func<object>>(Expression.Convert(expression, typeof(object))).Compile()();
+            }
             ConstantExpression constantValue = Expression.Constant(memberExpression, typeof(object));
             Expression<Func<object>> lambdaExpression = Expression.Lambda<Func<object>>(constantValue);
             Func<object> compiledExpression = lambdaExpression.Compile();
@@ -193,8 +201,8 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
 
         public string BuildQueryFromExpression<T, TResult>(Expression<Func<T, TResult>> lambdaExpression, Dictionary<string, string> memberInjectionTokens = null)
         {
-            // The body must be a BinaryExpression. A body like x => x.Flag yields null here.
-            BinaryExpression binaryExperssion = lambdaExpression.Body as BinaryExpression;
+            // A body that is not a BinaryExpression, like x => x.Flag, is compared with true.
+            BinaryExpression binaryExperssion = lambdaExpression.Body as BinaryExpression ?? Expression.Equal(lambdaExpression.Body, Expression.Constant(true));
             return ParseExpression(binaryExperssion, memberInjectionTokens);
         }
     }

@@ -6,7 +6,8 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
 {
     /// <summary>
     /// Formats comparison values as constants for insertion into query expressions.
-    /// Dates and guids are converted to strings; strings get their backslashes escaped.
+    /// Dates and guids are converted to strings; strings pass as they are, for the query builder
+    /// quotes and escapes them.
     /// </summary>
     public class CloudStorageQueryValueFormatter
     {
@@ -20,12 +21,18 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
         /// <returns>An ConstantExpression that describes the how to insert the value into the expression.</returns>
         public ConstantExpression FormatValueAsConstant(object value)
         {
+            if (value == null)
+            {
+                // The query builder writes a null string as JSON null.
+                return Expression.Constant(null, typeof(string));
+            }
             var valueType = value.GetType();
             if (valueType.Equals(typeof(DateTime)))
             {
-                // InvariantCulture keeps the digits and separators the same on every machine, so
-                // the produced string does not change with the user's regional settings.
-                var strDate = ((DateTime)value).ToString(ISO8601, CultureInfo.InvariantCulture);
+                // The time is written as UTC, as its Z says. InvariantCulture keeps the digits and
+                // separators the same on every machine, so the produced string does not change with
+                // the user's regional settings.
+                var strDate = ((DateTime)value).ToUniversalTime().ToString(ISO8601, CultureInfo.InvariantCulture);
                 return Expression.Constant(strDate, strDate.GetType());
             }
             if (valueType.Equals(typeof(Guid)))
@@ -39,15 +46,11 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             //here, and get some penetration testing done if creating anything along these lines.
             if (valueType.Equals(typeof(string)))//stringify!
             {
+                // JsonConvert.ToString in the query builder escapes it, backslashes included.
                 var strValue = value as string;
-                // Doubled backslashes are collapsed first, then every backslash is doubled, so
-                // @"a\\b" and @"a\b" both become @"a\\b" and input already escaped is not escaped
-                // twice.
-                strValue = strValue.Replace("\\\\", "\\").Replace("\\", "\\\\");
                 return Expression.Constant(strValue, strValue.GetType());
             }
-            // Every other type passes through unchanged; a null value throws a
-            // NullReferenceException at GetType above.
+            // Every other type passes through unchanged.
             return Expression.Constant(value);
         }
     }

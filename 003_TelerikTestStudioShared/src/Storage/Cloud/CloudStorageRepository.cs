@@ -375,7 +375,7 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
         {
             // Because All swallows errors, a failed request and a filter with no match both end in
             // null here.
-            var collectionResult = await this.All(criteria);
+            var collectionResult = await this.All(criteria, token);
 
             // Server side filtering will reduce the collection to one document
             if (collectionResult != null)
@@ -426,13 +426,18 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             HttpResponseMessage response = null;
             try 
             {
-                // Exceptions from the session are swallowed here. Only the status check that
-                // follows can report a failure.
-                response = await this._repositorySession.GetResponse<T, U>(HttpMethod.Post, itemUri.ToString(), token, entity, _fieldsList);
+                // An exception from the session goes on to the caller.
+                response = await this._repositorySession.GetResponse<T, U>(HttpMethod.Post, uriBuilder.ToString(), token, entity, _fieldsList);
             }
             catch (Exception)
             {
-                // Already logged by GetResponse, but... response will be null
+                // Already logged by GetResponse
+                throw;
+            }
+
+            if (response == null)
+            {
+                throw new HttpRequestException("CloudStorageRepository.Add: response is null due to a hardware connnection error.");
             }
 
             // Automatically throw an exception if otherwise vanilla http errors occur
@@ -524,11 +529,17 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             HttpResponseMessage response = null;
             try 
             {
-                response = await this._repositorySession.GetResponse<T, U>(HttpMethod.Put, itemUri.ToString(), token, entity, _fieldsList);
+                response = await this._repositorySession.GetResponse<T, U>(HttpMethod.Put, uriBuilder.ToString(), token, entity, _fieldsList);
             }
             catch (Exception)
             {
-                // Already logged by GetResponse, but... response will be null
+                // Already logged by GetResponse
+                throw;
+            }
+
+            if (response == null)
+            {
+                throw new HttpRequestException("CloudStorageRepository.Update: response is null due to a hardware connnection error.");
             }
 
             // Automatically throw an exception if otherwise vanilla http errors occur
@@ -570,7 +581,7 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             // remaining ones, and entities already updated stay updated.
             foreach (var entity in entities)
             {
-                await this.Update(entity);
+                await this.Update(entity, token);
             }
         }
 
@@ -603,7 +614,7 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             HttpResponseMessage response = null;
             try 
             {
-                response = await this._repositorySession.GetResponse<T, U>(HttpMethod.Delete, itemUri.ToString(), token);
+                response = await this._repositorySession.GetResponse<T, U>(HttpMethod.Delete, uriBuilder.ToString(), token);
             }
             catch (Exception)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Net;
@@ -183,8 +184,7 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             {
                 foreach (var item in entity.Attachments)
                 {
-                    // Streams were read by the earlier attempts; a retry after a partial read
-                    // sends whatever position the stream was left at.
+                    // Each attempt rewinds a seekable stream before sending it.
                     item.StreamData.Close();
                 }
             }
@@ -259,6 +259,8 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
                     // makes Parse throw.
                     var contentDisposition = string.Format(@"attachment; filename=""{0}""", file.Filename);
 
+                    // A retry sends the stream again from its start.
+                    if (file.StreamData.CanSeek) file.StreamData.Seek(0, SeekOrigin.Begin);
                     var contentFileData = new StreamContent(file.StreamData);
                     contentFileData.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
                     contentFileData.Headers.ContentDisposition = ContentDispositionHeaderValue.Parse(contentDisposition);

@@ -241,9 +241,8 @@ namespace Telerik.TestStudio.Shared.Storage.Local
                     return TaskEx.FromResult<Stream>(ms);
                 }
             }
-            // A missing file returns a null task, not a task holding null, so awaiting the result
-            // throws.
-            return null;
+            // A missing file gives a task holding null.
+            return TaskEx.FromResult<Stream>(null);
         }
 
         public async Task<bool> SaveStreamToFileAsync(string filename, Stream stream)
