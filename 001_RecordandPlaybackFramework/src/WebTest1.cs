@@ -69,8 +69,7 @@ namespace RecordandPlaybackFramework
     [CodedStep(@"Enter text 'j.sample.user' in 'EmailEmail'")]
     public void WebTest1_CodedStep2() 
     {
-        // A failed SetText is only logged, so the later steps still run against whatever page is
-        // showing.
+        // A failed SetText is logged and fails the step.
         try
         {
             Actions.SetText(Page_consts.Email_field(), "j.sample.user");
@@ -79,6 +78,7 @@ namespace RecordandPlaybackFramework
         catch(Exception)
         {
             Log.WriteLine("unable to locate the element");
+            throw;
         }
     }
 
@@ -221,7 +221,7 @@ namespace RecordandPlaybackFramework
         }
     }
     /// <summary>
-    /// Sample hover over an avatar image; the result of Hover is discarded.
+    /// Sample hover over an avatar image; a failed hover fails the step.
     /// </summary>
     public class Hover : BaseWebAiiTest
     {
@@ -243,12 +243,13 @@ namespace RecordandPlaybackFramework
         public void WebTest2Hover_CodedStep()
         {
             HtmlImage loc = Pages.TheInternet1.UserAvatarImage;
-            UAobj.Hover(loc);
+            Assert.AreEqual(true, UAobj.Hover(loc));
         }
     }
 
     /// <summary>
-    /// Sample step that selects an option by value and logs only when the selection succeeds.
+    /// Sample step that selects an option by value and logs when the selection succeeds; a failed
+    /// selection fails the step.
     /// </summary>
     public class dropdown : BaseWebAiiTest
     {
@@ -274,6 +275,7 @@ namespace RecordandPlaybackFramework
             // "2" is an option value, so it must match the value attribute of an option on the
             // page.
             bool display =UAobj.dropdown(loc ,"2");
+            Assert.AreEqual(true, display);
             if (display == true)
                 Log.WriteLine("item selected from list");
         }
