@@ -10,8 +10,8 @@ namespace Telerik.TestStudio.Shared.Communication
         /// </summary>
         public static string ApplicationJson
         {
-            // Each property returns a fresh literal on every call, so these values cannot be
-            // reassigned at run time the way a public static field could.
+            // Each property returns its literal, so these values cannot be reassigned at run time
+            // the way a public static field could.
             get { return "application/json"; }
         }
 

@@ -184,7 +184,6 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             {
                 foreach (var item in entity.Attachments)
                 {
-                    // Each attempt rewinds a seekable stream before sending it.
                     item.StreamData.Close();
                 }
             }

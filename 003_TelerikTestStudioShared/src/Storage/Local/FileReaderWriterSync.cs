@@ -146,8 +146,8 @@ namespace Telerik.TestStudio.Shared.Storage.Local
             try
             {
                 var fi = new FileInfo(path);
-                // A missing path still yields a FileInfo whose attribute read reports an error
-                // value, which takes the file branch; File.Delete does not fail on a missing file.
+                // A missing path still yields a FileInfo, whose attributes then have every bit set,
+                // Directory among them: Directory.Delete throws and false is returned.
                 if ((fi.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
                 {
                     // Recursive delete removes all contents, as the complex builder's per-item
