@@ -388,7 +388,7 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
             }
             else
             {
-                return (T)null;
+                return null;
             }
         }
 

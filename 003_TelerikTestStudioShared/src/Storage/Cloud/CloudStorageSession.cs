@@ -261,7 +261,7 @@ namespace Telerik.TestStudio.Shared.Storage.Cloud
                     // A retry sends the stream again from its start.
                     if (file.StreamData.CanSeek) file.StreamData.Seek(0, SeekOrigin.Begin);
                     var contentFileData = new StreamContent(file.StreamData);
-                    contentFileData.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                    contentFileData.Headers.ContentType = new MediaTypeHeaderValue(MediaTypes.ApplicationOctet);
                     contentFileData.Headers.ContentDisposition = ContentDispositionHeaderValue.Parse(contentDisposition);
 
                     multipartData.Add(contentFileData);

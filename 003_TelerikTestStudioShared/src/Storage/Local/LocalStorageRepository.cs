@@ -147,7 +147,7 @@ namespace Telerik.TestStudio.Shared.Storage.Local
 
         public async Task<T> GetSingle(Expression<Func<T, bool>> criteria)
         {
-            return await (this as IStorageRepository<T>).GetSingle(criteria, CancellationToken.None);
+            return await GetSingle(criteria, CancellationToken.None);
         }
 
         public async Task<T> GetSingle(Expression<Func<T, bool>> criteria, CancellationToken token)
@@ -165,7 +165,7 @@ namespace Telerik.TestStudio.Shared.Storage.Local
 
         public async Task Add(T entity)
         {
-            await (this as IStorageRepository<T>).Add(entity, CancellationToken.None);
+            await Add(entity, CancellationToken.None);
         }
 
         public async Task Add(T entity, CancellationToken token)
@@ -173,12 +173,12 @@ namespace Telerik.TestStudio.Shared.Storage.Local
             // Add creates the collection from the entity's data and then writes through Update, so
             // adding an id that already has a file replaces that file.
             _pathBuilder.CreateCollectionIfNotExists(entity.Data);
-            await (this as IStorageRepository<T>).Update(entity);
+            await Update(entity);
         }
 
         public async Task Add(IEnumerable<T> entities)
         {
-            await (this as IStorageRepository<T>).Add(entities, CancellationToken.None);
+            await Add(entities, CancellationToken.None);
         }
 
         public async Task Add(IEnumerable<T> entities, CancellationToken token)
@@ -187,7 +187,7 @@ namespace Telerik.TestStudio.Shared.Storage.Local
             // and the later ones untouched.
             foreach (var entity in entities)
             {
-                await (this as IStorageRepository<T>).Add(entity);
+                await Add(entity);
             }
         }
 
@@ -197,7 +197,7 @@ namespace Telerik.TestStudio.Shared.Storage.Local
 
         public async Task Update(T entity)
         {
-            await (this as IStorageRepository<T>).Update(entity, CancellationToken.None);
+            await Update(entity, CancellationToken.None);
         }
 
         public async Task Update(T entity, CancellationToken token)
@@ -212,14 +212,14 @@ namespace Telerik.TestStudio.Shared.Storage.Local
 
         public async Task Update(IEnumerable<T> entities)
         {
-            await (this as IStorageRepository<T>).Update(entities, CancellationToken.None);
+            await Update(entities, CancellationToken.None);
         }
 
         public async Task Update(IEnumerable<T> entities, CancellationToken token)
         {
             foreach (var entity in entities)
             {
-                await (this as IStorageRepository<T>).Update(entity);
+                await Update(entity);
             }
         }
 
@@ -229,7 +229,7 @@ namespace Telerik.TestStudio.Shared.Storage.Local
 
         public Task Delete(T entity)
         {
-            return (this as IStorageRepository<T>).Delete(entity, CancellationToken.None);
+            return Delete(entity, CancellationToken.None);
         }
 
         public Task Delete(T entity, CancellationToken token)
